@@ -17,6 +17,11 @@ namespace Tiny
 
         public const int FishSize = 25;
 
+        /// <summary>
+        /// Touch radius in pixels of a fish of scale 1; its square is TouchRadiusSquared.
+        /// </summary>
+        public const int PixelWidthForTouchRadiusForScaleOf1 = 25;
+
         public const float FishSpeedInPixelsPerSecond = 200;
 
         /// <summary>
