@@ -134,9 +134,7 @@ namespace Tiny
 
                 foreach (FishEntity fish in Fishies)
                 {
-                    // The || short-circuits, so once one fish returns true the later fish are not
-                    // advanced in this frame.
-                    newFrameAccess = newFrameAccess || fish.Advance(frameId, delta, this);
+                    newFrameAccess = fish.Advance(frameId, delta, this) || newFrameAccess;
                 }
             }
             // Equal frame ids fall through both branches and change nothing apart from this

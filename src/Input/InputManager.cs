@@ -111,7 +111,7 @@ namespace Tiny.Input
                 {
                     StartPath(world, new Vector2(mouseState.X, mouseState.Y));
                 }
-                else if (mouseState.X != previousMouseState.X && mouseState.Y != previousMouseState.Y)
+                else if (mouseState.X != previousMouseState.X || mouseState.Y != previousMouseState.Y)
                 {
                     UpdatePath(frameId, world, new Vector2(mouseState.X, mouseState.Y));
                 }

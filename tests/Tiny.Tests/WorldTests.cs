@@ -80,6 +80,24 @@ namespace Tiny.Tests
         }
 
         [Fact]
+        public void EveryFishWithAPathMovesInTheSameFrame()
+        {
+            Run((game, graphics) =>
+            {
+                var world = LoadLevel(game, graphics);
+                var first = Steer(world, 0, FishAt(world, 150, 160), 100, 40);
+                var second = Steer(world, 0, FishAt(world, 250, 320), 330, 440);
+                var firstAt = first.Position().Position;
+                var secondAt = second.Position().Position;
+
+                Play(world, 0, 1);
+
+                Assert.NotEqual(firstAt, first.Position().Position);
+                Assert.NotEqual(secondAt, second.Position().Position);
+            });
+        }
+
+        [Fact]
         public void FishOfOneColourSteeredTogetherMergeAndFinishTheLevel()
         {
             Run((game, graphics) =>
