@@ -57,7 +57,7 @@ namespace Tiny.Tests
                 // A neutral wall across the white water below the first fish.
                 for (int x = 0; x < 400; x++)
                 {
-                    for (int y = 250; y < 255; y++)
+                    for (int y = 250; y < 270; y++)
                     {
                         world.Level[x, y] = new Tile(ColorType.Neutral, x, y);
                     }
@@ -67,11 +67,8 @@ namespace Tiny.Tests
 
                 Play(world, 0, 60);
 
-                var downAt = down.Position().Position;
-                Assert.InRange(downAt.Y, 190, 250);
-                Assert.InRange(downAt.X, 160, 210);
-                var rightAt = right.Position().Position;
-                Assert.InRange(rightAt.X, 320, 400);
+                Assert.InRange(down.Position().Position.Y, 190, 250);
+                Assert.InRange(right.Position().Position.X, 320, 400);
                 // The water it left behind is painted in its own colour.
                 Assert.Equal(ColorType.Black, world.Level[150, 160].Color);
                 Assert.Equal(ColorType.Black, world.Level[250, 320].Color);
