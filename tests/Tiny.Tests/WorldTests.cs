@@ -16,10 +16,10 @@ namespace Tiny.Tests
             return world.GetFishAt(new Vector2(x, y), 100);
         }
 
-        private static FishEntity Steer(World world, double frameId, FishEntity fish, float x, float y)
+        private static FishEntity Steer(FishEntity fish, float x, float y)
         {
             fish.StartPath();
-            fish.AddWaypoint(frameId, new Vector2(x, y));
+            fish.AddWaypoint(0, new Vector2(x, y));
             return fish;
         }
 
@@ -62,8 +62,8 @@ namespace Tiny.Tests
                         world.Level[x, y] = new Tile(ColorType.Neutral, x, y);
                     }
                 }
-                var down = Steer(world, 0, FishAt(world, 150, 160), 210, 420);
-                var right = Steer(world, 0, FishAt(world, 250, 320), 700, 420);
+                var down = Steer(FishAt(world, 150, 160), 210, 420);
+                var right = Steer(FishAt(world, 250, 320), 700, 420);
 
                 Play(world, 0, 60);
 
@@ -82,8 +82,8 @@ namespace Tiny.Tests
             Run((game, graphics) =>
             {
                 var world = LoadLevel(game, graphics);
-                var first = Steer(world, 0, FishAt(world, 150, 160), 100, 40);
-                var second = Steer(world, 0, FishAt(world, 250, 320), 330, 440);
+                var first = Steer(FishAt(world, 150, 160), 100, 40);
+                var second = Steer(FishAt(world, 250, 320), 330, 440);
                 var firstAt = first.Position().Position;
                 var secondAt = second.Position().Position;
 
@@ -100,8 +100,8 @@ namespace Tiny.Tests
             Run((game, graphics) =>
             {
                 var world = LoadLevel(game, graphics);
-                var black = Steer(world, 0, FishAt(world, 150, 160), 250, 320);
-                var white = Steer(world, 0, FishAt(world, 550, 160), 650, 320);
+                var black = Steer(FishAt(world, 150, 160), 250, 320);
+                var white = Steer(FishAt(world, 550, 160), 650, 320);
 
                 Play(world, 0, 60);
 
