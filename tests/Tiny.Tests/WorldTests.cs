@@ -100,8 +100,8 @@ namespace Tiny.Tests
             Run((game, graphics) =>
             {
                 var world = LoadLevel(game, graphics);
-                var black = Steer(FishAt(world, 150, 160), 250, 320);
-                var white = Steer(FishAt(world, 550, 160), 650, 320);
+                Steer(FishAt(world, 150, 160), 250, 320);
+                Steer(FishAt(world, 550, 160), 650, 320);
 
                 Play(world, 0, 60);
 
