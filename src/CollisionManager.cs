@@ -134,7 +134,7 @@ namespace Tiny
             }
 
             /// Run the line test
-            while (Math.Abs(xLoc - xLocEnd) > 0.49 && Math.Abs(yLoc - yLocEnd) > 0.49)
+            while ((xLocEnd - xLoc) * normalStepX + (yLocEnd - yLoc) * normalStepY > 0.49)
             {
                 float nextXLoc = xLoc + normalStepX;
                 float nextYLoc = yLoc + normalStepY;

@@ -77,6 +77,28 @@ namespace Tiny.Tests
         }
 
         [Fact]
+        public void FishSteeredAlongAStraightLineSwimAllTheWayToItsEnd()
+        {
+            Run((game, graphics) =>
+            {
+                var world = LoadLevel(game, graphics);
+                var targets = new[] { new Vector2(360, 160), new Vector2(40, 320), new Vector2(550, 440), new Vector2(650, 40) };
+                var fishes = new[] { FishAt(world, 150, 160), FishAt(world, 250, 320), FishAt(world, 550, 160), FishAt(world, 650, 320) };
+                for (int i = 0; i < fishes.Length; i++)
+                {
+                    Steer(fishes[i], targets[i].X, targets[i].Y);
+                }
+
+                Play(world, 0, 45);
+
+                for (int i = 0; i < fishes.Length; i++)
+                {
+                    Assert.InRange(Vector2.Distance(targets[i], fishes[i].Position().Position), 0, 10);
+                }
+            });
+        }
+
+        [Fact]
         public void EveryFishWithAPathMovesInTheSameFrame()
         {
             Run((game, graphics) =>
@@ -128,7 +150,7 @@ namespace Tiny.Tests
                 var position = fish.Position().Position;
                 var colors = world.Level.Cast<Tile>().Select(tile => tile.Color).ToArray();
 
-                var now = Play(world, then, 14);
+                var now = Play(world, then, 40);
                 fish.AddWaypoint(now, new Vector2(300, 400));
                 Play(world, now, 20);
                 Assert.Equal(2, fish.GetActivePath().Waypoints.Count);
