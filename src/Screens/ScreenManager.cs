@@ -75,7 +75,7 @@ namespace Tiny.Screens
             // Reloads the current level's content only when a game screen already exists.
             if (GameScreen != null)
             {
-                GameScreen.LoadContent(content, Levels[currentLevel]);
+                GameScreen.LoadContent(content, Levels[(currentLevel + Levels.Length - 1) % Levels.Length]);
             }
         }
 
