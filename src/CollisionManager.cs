@@ -107,12 +107,12 @@ namespace Tiny
                 yLocEnd += normalStepY * (0 - xLocEnd) / normalStepX;
                 xLocEnd = 0;
             }
-            else if (xLocEnd >= 800)
+            else if (xLocEnd >= Settings.GridWidth)
             {
                 // The level is 800 wide, so the end is clamped to that edge along the line
                 // direction.
-                yLocEnd -= normalStepY * (xLocEnd - 800) / normalStepX;
-                xLocEnd = 800;
+                yLocEnd -= normalStepY * (xLocEnd - Settings.GridWidth) / normalStepX;
+                xLocEnd = Settings.GridWidth;
             }
             /// This prevents us from testing outside of the range
             /// of our closed interval.  These calcs note where we
@@ -126,11 +126,11 @@ namespace Tiny
                 xLocEnd += normalStepX * (0 - yLocEnd) / normalStepY;
                 yLocEnd = 0;
             }
-            else if (yLocEnd >= 480)
+            else if (yLocEnd >= Settings.GridHeight)
             {
                 // The level is 480 high.
-                xLocEnd -= normalStepX * (yLocEnd - 480) / normalStepY;
-                yLocEnd = 480;
+                xLocEnd -= normalStepX * (yLocEnd - Settings.GridHeight) / normalStepY;
+                yLocEnd = Settings.GridHeight;
             }
 
             /// Run the line test
@@ -143,8 +143,8 @@ namespace Tiny
 
                 /// The line stops at the edges of the level, at neutral tiles,
                 /// and at tiles of its own color unless only neutral tiles block it.
-                if (0 <= xLocInt && xLocInt < 800
-                 && 0 <= yLocInt && yLocInt < 480
+                if (0 <= xLocInt && xLocInt < Settings.GridWidth
+                 && 0 <= yLocInt && yLocInt < Settings.GridHeight
                  && !((water[xLocInt, yLocInt].Color == color && !neutralOnly)
                       || water[xLocInt, yLocInt].Color == ColorType.Neutral))
                 {
@@ -222,7 +222,7 @@ namespace Tiny
             curPos += new Vector2((float)random.NextDouble() * 8.0f - 4.0f, (float)random.NextDouble() * 8.0f - 4.0f);
             target += new Vector2((float)random.NextDouble() * 8.0f - 4.0f, (float)random.NextDouble() * 8.0f - 4.0f);
             // The radius is 25 px for each unit of scale.
-            float radius = scale * 25f;
+            float radius = scale * Settings.FishSize;
             Vector2 difference = target - curPos;
             float absolutelyMinimumProgressDistanceSquared = difference.LengthSquared();
             // If the target is within about 0.3 px there is nothing to trace, and zero distance

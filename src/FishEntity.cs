@@ -97,7 +97,7 @@ namespace Tiny
                 Path path = Paths.Peek();
 
                 // speed calculation
-                double speed = 200.0 * deltaFrameId;
+                double speed = Settings.FishSpeedInPixelsPerSecond * deltaFrameId;
                 speed *= speed;
                 double remainingSpeed = speed;    /// remaining speed after many reaches
                 Vector2 itrPosition = position.Position;
@@ -124,7 +124,7 @@ namespace Tiny
                             if (addSpinningWake)
                             {
                                 /// give the fish the spinning wake affect
-                                float spinningScale = position.Scale * 25f;
+                                float spinningScale = position.Scale * Settings.FishSize;
                                 Vector2 tangent = normPos - position.Position;
                                 tangent.Normalize();
                                 // The wake is painted behind the fish, 3.15 to 3.9 radii back

@@ -39,7 +39,7 @@ namespace Tiny
             Content.RootDirectory = "Content";
             // A fixed step of 66 ms gives about 15 updates a second, so game time advances in
             // coarse frames.
-            TargetElapsedTime = TimeSpan.FromMilliseconds(66);
+            TargetElapsedTime = TimeSpan.FromMilliseconds(Settings.FrameMilliseconds);
             // Only free drag gestures are reported, since paths are drawn by dragging.
             TouchPanel.EnabledGestures = GestureType.FreeDrag;
 

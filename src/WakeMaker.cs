@@ -35,7 +35,7 @@ namespace Tiny
         public static void MakeWake(World world, ColorType color,
             Vector2 curPos, float scale, Vector2 target, Vector2 finalTarget, double frameid)
         {
-            float radius = 25f;
+            float radius = Settings.FishSize;
 
             Vector2 difference = curPos - target;
 
@@ -71,8 +71,8 @@ namespace Tiny
                         (iterateOnTrailSection.Y - curPos.Y) * targetcos + target.Y);
 
                     // Points are clamped into the 800×480 grid so SetTileColor gets valid indices.
-                    x = x < 0.0f ? 0.0f : x >= 800f ? 799f : x;
-                    y = y < 0.0f ? 0.0f : y >= 480f ? 479f : y;
+                    x = x < 0.0f ? 0.0f : x >= Settings.GridWidth ? Settings.GridWidth - 1 : x;
+                    y = y < 0.0f ? 0.0f : y >= Settings.GridHeight ? Settings.GridHeight - 1 : y;
                     world.SetTileColor(frameid, (int)(x), (int)(y), color, false);
                 }
             }

@@ -27,7 +27,7 @@ namespace Tiny
             CollisionTestTracker = new CollisionTestTracker();
             // The tile grid has a fixed size, so a level image wider than 800 or taller than 480
             // pixels overruns it in ImportLevel.
-            Level = new Tile[800, 480];
+            Level = new Tile[Settings.GridWidth, Settings.GridHeight];
             RewindFrames = new Stack<TileRewindFrame>(8000);
         }
 
@@ -206,7 +206,7 @@ namespace Tiny
             {
                 double collisionDistance = 0;
                 PositionStackItem psi = fish.Position();
-                psi.Position = CollisionManager.Collide(psi.Position, psi.Scale, psi.Position, 625d, fish.color, CollisionTestTracker, ref Level, out collisionDistance);
+                psi.Position = CollisionManager.Collide(psi.Position, psi.Scale, psi.Position, Settings.TouchRadiusSquared, fish.color, CollisionTestTracker, ref Level, out collisionDistance);
             }
         }
     }

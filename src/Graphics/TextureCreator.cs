@@ -48,8 +48,8 @@ namespace Tiny.Graphics
         public TextureCreator(GraphicsDevice graphics, ContentManager contentManager)
         {
             hasPreProcessedBuffer = false;
-            defaultTex = new Texture2D(graphics, 800, 480);
-            graphArray = new uint[800 * 480]; 
+            defaultTex = new Texture2D(graphics, Settings.GridWidth, Settings.GridHeight);
+            graphArray = new uint[Settings.GridWidth * Settings.GridHeight]; 
 
             var neutraltex = contentManager.Load<Texture2D>(@"UI\NeutralMask");
             firstNeutralMask = new uint[neutraltex.Width * neutraltex.Height];
@@ -155,7 +155,7 @@ namespace Tiny.Graphics
                 var y = tile.yLoc;
 
                 // Row stride 800 matches graphArray and the masks.
-                var index = (uint)(x + y * 800);    //I don't know why I should cast to uint
+                var index = (uint)(x + y * Settings.GridWidth);    //I don't know why I should cast to uint
 
                 UpdateGraphArray(current, index, whiteMask, blackMask);
             }
@@ -166,9 +166,9 @@ namespace Tiny.Graphics
                 var x = tile.xLoc;
                 var y = tile.yLoc;
 
-                var index = (uint)(x + y * 800);    //I don't know why I should cast to uint
+                var index = (uint)(x + y * Settings.GridWidth);    //I don't know why I should cast to uint
                 // Edge columns have no left or right neighbour, so they skip the horizontal test.
-                if (x > 0 && x < 799)
+                if (x > 0 && x < Settings.GridWidth - 1)
                 {
                     var xl = world.Level[x - 1, y];
                     var xr = world.Level[x + 1, y];
@@ -187,7 +187,7 @@ namespace Tiny.Graphics
                             world.tilesToUpdate.Enqueue(world.Level[xr.xLoc, xr.yLoc - 1]);
                             world.tilesToUpdate.Enqueue(world.Level[tile.xLoc, tile.yLoc - 1]);
                         }
-                        if (y < 479)
+                        if (y < Settings.GridHeight - 1)
                         {
                             world.tilesToUpdate.Enqueue(world.Level[xl.xLoc, xl.yLoc + 1]);
                             world.tilesToUpdate.Enqueue(world.Level[xr.xLoc, xr.yLoc + 1]);
@@ -202,7 +202,7 @@ namespace Tiny.Graphics
                 }
                 // Vertical check runs even after a horizontal recolour, against the current colour
                 // read before either check.
-                if (y > 0 && y < 479)
+                if (y > 0 && y < Settings.GridHeight - 1)
                 {
                     var yl = world.Level[x, y-1];
                     var yr = world.Level[x, y+1];
@@ -216,7 +216,7 @@ namespace Tiny.Graphics
                             world.tilesToUpdate.Enqueue(world.Level[yr.xLoc - 1, yr.yLoc]);
                             world.tilesToUpdate.Enqueue(world.Level[tile.xLoc - 1, tile.yLoc]);
                         }
-                        if (x < 799)
+                        if (x < Settings.GridWidth - 1)
                         {
                             world.tilesToUpdate.Enqueue(world.Level[yl.xLoc + 1, yl.yLoc]);
                             world.tilesToUpdate.Enqueue(world.Level[yr.xLoc + 1, yr.yLoc]);

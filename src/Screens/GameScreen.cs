@@ -91,7 +91,7 @@ namespace Tiny.Screens
                         isDone = true;
                         doneFrameId = frameId;
                         endFrameId = frameId + Settings.SecondsAfterDone;
-                        transitions.Push(new TransitionStackItem(frameId, frameId + 1.5, false));
+                        transitions.Push(new TransitionStackItem(frameId, frameId + Settings.SecondsAfterDone, false));
                     }
                     // Rewinding past the moment the level finished cancels the pending finish.
                     if (doneFrameId > frameId)

@@ -41,7 +41,7 @@ namespace Tiny.Screens
                 byte transparency = (byte)Math.Floor(MathHelper.SmoothStep(0, 1, (float)(currentFrameId - frameId) / (float)(endFrameId - frameId)) * 255);
                 if (isFadeIn) transparency = (byte)(255 - transparency);
                 var color = new Color(transparency, transparency, transparency, transparency);
-                var location = new Rectangle(0, 0, 800, 480);
+                var location = new Rectangle(0, 0, Settings.GridWidth, Settings.GridHeight);
                 graphicsManager.SpriteBatch.Draw(graphicsManager.EmptyTexture, location, null, color);
             }
         }
