@@ -28,7 +28,7 @@ namespace Tiny
             /// </summary>
             public CollisionTestAngle(int aspect, float weight, float scaleMin)
             {
-                this.angle = (double)aspect * PiOver30;
+                this.angle = aspect * PiOver30;
                 this.weight = weight;
                 this.scaleMin = scaleMin;
             }

@@ -8,8 +8,7 @@ namespace Tiny
     /// </summary>
     static class Converters
     {
-        static Color[] XnaColors = new Color[] { Microsoft.Xna.Framework.Color.Black,
-            Microsoft.Xna.Framework.Color.White, Microsoft.Xna.Framework.Color.Orange };
+        static Color[] XnaColors = new Color[] { Color.Black, Color.White, Color.Orange };
 
         public static Color ToXnaColor(this ColorType type)
         {

@@ -326,7 +326,7 @@ namespace Tiny
             PositionStackItem position = Position();
 
             // The area is kept: scales 3 and 4 merge into scale 5.
-            float newScale = (float)Math.Sqrt((double)(position.Scale * position.Scale + scale * scale));
+            float newScale = (float)Math.Sqrt(position.Scale * position.Scale + scale * scale);
             Positions.Add(new PositionStackItem(frameId, position.idleFrameId, newScale, position.Position, position.Velocity, true));
         }
 

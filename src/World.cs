@@ -1,5 +1,9 @@
 using System.Collections.Generic;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Content;
+using Microsoft.Xna.Framework.Graphics;
+
+using Tiny.Graphics;
 
 namespace Tiny
 {
@@ -142,23 +146,23 @@ namespace Tiny
             lastFrameId = frameId;
         }
 
-        public void ImportLevel(Graphics.GraphicsManager graphicsManager, Microsoft.Xna.Framework.Content.ContentManager contentManager, Microsoft.Xna.Framework.Graphics.Texture2D levelImage, string whiteMaskLocation, string blackMaskLocation)
+        public void ImportLevel(GraphicsManager graphicsManager, ContentManager contentManager, Texture2D levelImage, string whiteMaskLocation, string blackMaskLocation)
         {
             Fishies = new List<FishEntity>();
 
             uint[] tempData = new uint[levelImage.Width * levelImage.Height];
             levelImage.GetData<uint>(tempData);
 
-            Microsoft.Xna.Framework.Graphics.Texture2D temp = contentManager.Load<Microsoft.Xna.Framework.Graphics.Texture2D>(whiteMaskLocation);
+            Texture2D temp = contentManager.Load<Texture2D>(whiteMaskLocation);
             WhiteMask = new uint[temp.Width * temp.Height];
             temp.GetData<uint>(WhiteMask);
-            temp = contentManager.Load<Microsoft.Xna.Framework.Graphics.Texture2D>(blackMaskLocation);
+            temp = contentManager.Load<Texture2D>(blackMaskLocation);
             BlackMask = new uint[temp.Width * temp.Height];
             temp.GetData<uint>(BlackMask);
-            Microsoft.Xna.Framework.Graphics.Texture2D hoverIndicator = contentManager.Load<Microsoft.Xna.Framework.Graphics.Texture2D>("Fish\\HoverIndicator");
-            Graphics.FishSprite hoverSprite = new Graphics.FishSprite(graphicsManager.SpriteBatch, hoverIndicator);
-            Microsoft.Xna.Framework.Graphics.Texture2D glowSprite = contentManager.Load<Microsoft.Xna.Framework.Graphics.Texture2D>("Fish\\FishGlow");
-            Graphics.FishSprite glow = new Graphics.FishSprite(graphicsManager.SpriteBatch, glowSprite);
+            Texture2D hoverIndicator = contentManager.Load<Texture2D>("Fish\\HoverIndicator");
+            FishSprite hoverSprite = new FishSprite(graphicsManager.SpriteBatch, hoverIndicator);
+            Texture2D glowSprite = contentManager.Load<Texture2D>("Fish\\FishGlow");
+            FishSprite glow = new FishSprite(graphicsManager.SpriteBatch, glowSprite);
 
             int index = 0;
             // Pixels are read row by row, so index equals y * Width + x.

@@ -155,7 +155,7 @@ namespace Tiny.Graphics
                 var y = tile.yLoc;
 
                 // Row stride 800 matches graphArray and the masks.
-                var index = (uint)(x + y * Settings.GridWidth);    //I don't know why I should cast to uint
+                var index = x + y * Settings.GridWidth;
 
                 UpdateGraphArray(current, index, whiteMask, blackMask);
             }
@@ -166,7 +166,7 @@ namespace Tiny.Graphics
                 var x = tile.xLoc;
                 var y = tile.yLoc;
 
-                var index = (uint)(x + y * Settings.GridWidth);    //I don't know why I should cast to uint
+                var index = x + y * Settings.GridWidth;
                 // Edge columns have no left or right neighbour, so they skip the horizontal test.
                 if (x > 0 && x < Settings.GridWidth - 1)
                 {
@@ -234,7 +234,7 @@ namespace Tiny.Graphics
 
 
 
-        private void UpdateGraphArray(ColorType Color, uint index, uint[] whiteMask, uint[] blackMask)
+        private void UpdateGraphArray(ColorType Color, int index, uint[] whiteMask, uint[] blackMask)
         {
             switch (Color)
             {
