@@ -110,10 +110,10 @@ namespace Tiny
                 while (null != currentWaypoint && remainingSpeed > 0.5)
                 {
                     track = true;
-                    Vector2 normPos = currentWaypoint.Position;
+                    Vector2 waypointPosition = currentWaypoint.Position;
                     double minDistanceSquared;
                     Vector2 newPos = CollisionManager.Collide(itrPosition, position.Scale,
-                        normPos, remainingSpeed, color, world.CollisionTestTracker, ref world.Level, out minDistanceSquared);
+                        waypointPosition, remainingSpeed, color, world.CollisionTestTracker, ref world.Level, out minDistanceSquared);
                     if (minDistanceSquared < 0.5)
                     {
                         currentWaypoint = path.NextWaypoint();
@@ -125,7 +125,7 @@ namespace Tiny
                             {
                                 /// give the fish the spinning wake affect
                                 float spinningScale = position.Scale * Settings.FishSize;
-                                Vector2 tangent = normPos - position.Position;
+                                Vector2 tangent = waypointPosition - position.Position;
                                 tangent.Normalize();
                                 // The wake is painted behind the fish, 3.15 to 3.9 radii back
                                 // along the line to the waypoint.
@@ -245,8 +245,8 @@ namespace Tiny
         {
             // The square of the touch radius times scale is compared with a squared distance, so
             // waypoints close to the fish are dropped.
-            float touchRadius = (Settings.PixelWidthForTouchRadiusForScaleOf1 * Settings.PixelWidthForTouchRadiusForScaleOf1 * Position().Scale);
-            if (!IntersectsPoint(position, touchRadius))
+            float touchDistanceSquared = Settings.PixelWidthForTouchRadiusForScaleOf1 * Settings.PixelWidthForTouchRadiusForScaleOf1 * Position().Scale;
+            if (!IntersectsPoint(position, touchDistanceSquared))
             {
                 activePath.AddWaypoint(frameId, position);
             }            

@@ -57,11 +57,11 @@ namespace Tiny
         /// <param name="color">The new color.</param>
         public bool SetColor(double frameId, ColorType color)
         {
-            TileStackItem TileStackItem = TileStack.Peek();
+            TileStackItem tileStackItem = TileStack.Peek();
 
             // Color changes so it goes along with the frame the fish is in.  Neutral tiles
             // never change.
-            if (TileStackItem.Color != color && TileStackItem.Color != ColorType.Neutral)
+            if (tileStackItem.Color != color && tileStackItem.Color != ColorType.Neutral)
             {
                 TileStack.Push(new TileStackItem(frameId, color));
                 Color = color;

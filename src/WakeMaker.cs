@@ -6,7 +6,7 @@ namespace Tiny
 {
     class WakeMaker
     {
-         public static void MakeWakes(World world, ColorType color, List<PositionStackItem> position,
+         public static void MakeWakes(World world, ColorType color, List<PositionStackItem> positions,
             Vector2 target, double frameid, double lastIdleFrame)
         {
             Vector2 nextTarget = target;
@@ -15,8 +15,8 @@ namespace Tiny
             float minDistanceFromTarget = 6;
 
             // At most the last 20 history entries are walked.
-            for(int i = 0; i < position.Count && i < 20; i++){
-                PositionStackItem pos = position[position.Count - 1 - i];
+            for(int i = 0; i < positions.Count && i < 20; i++){
+                PositionStackItem pos = positions[positions.Count - 1 - i];
                 // Tracing stops at the fish's last idle point, except at the frame-0 seed.
                 if(pos.FrameId <= lastIdleFrame && pos.FrameId != 0)
                 {

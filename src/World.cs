@@ -150,19 +150,19 @@ namespace Tiny
         {
             Fishies = new List<FishEntity>();
 
-            uint[] tempData = new uint[levelImage.Width * levelImage.Height];
-            levelImage.GetData<uint>(tempData);
+            uint[] levelPixels = new uint[levelImage.Width * levelImage.Height];
+            levelImage.GetData<uint>(levelPixels);
 
-            Texture2D temp = contentManager.Load<Texture2D>(whiteMaskLocation);
-            WhiteMask = new uint[temp.Width * temp.Height];
-            temp.GetData<uint>(WhiteMask);
-            temp = contentManager.Load<Texture2D>(blackMaskLocation);
-            BlackMask = new uint[temp.Width * temp.Height];
-            temp.GetData<uint>(BlackMask);
-            Texture2D hoverIndicator = contentManager.Load<Texture2D>("Fish\\HoverIndicator");
-            FishSprite hoverSprite = new FishSprite(graphicsManager.SpriteBatch, hoverIndicator);
-            Texture2D glowSprite = contentManager.Load<Texture2D>("Fish\\FishGlow");
-            FishSprite glow = new FishSprite(graphicsManager.SpriteBatch, glowSprite);
+            Texture2D mask = contentManager.Load<Texture2D>(whiteMaskLocation);
+            WhiteMask = new uint[mask.Width * mask.Height];
+            mask.GetData<uint>(WhiteMask);
+            mask = contentManager.Load<Texture2D>(blackMaskLocation);
+            BlackMask = new uint[mask.Width * mask.Height];
+            mask.GetData<uint>(BlackMask);
+            Texture2D hoverTexture = contentManager.Load<Texture2D>("Fish\\HoverIndicator");
+            FishSprite hoverSprite = new FishSprite(graphicsManager.SpriteBatch, hoverTexture);
+            Texture2D glowTexture = contentManager.Load<Texture2D>("Fish\\FishGlow");
+            FishSprite glow = new FishSprite(graphicsManager.SpriteBatch, glowTexture);
 
             int index = 0;
             // Pixels are read row by row, so index equals y * Width + x.
@@ -170,7 +170,7 @@ namespace Tiny
             {
                 for (int x = 0; x < levelImage.Width; x++, index++)
                 {
-                    switch (tempData[index])
+                    switch (levelPixels[index])
                     {
                         // A fish pixel also places a tile of the opposite colour beneath the fish.
                         case 0xff404040: //black fish

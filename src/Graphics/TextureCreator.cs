@@ -234,9 +234,9 @@ namespace Tiny.Graphics
 
 
 
-        private void UpdateGraphArray(ColorType Color, int index, uint[] whiteMask, uint[] blackMask)
+        private void UpdateGraphArray(ColorType color, int index, uint[] whiteMask, uint[] blackMask)
         {
-            switch (Color)
+            switch (color)
             {
                 case ColorType.White:
                     graphArray[index] = whiteMask[index];

@@ -27,20 +27,20 @@ namespace Tiny.Input
         {
             // Scales the squared touch radius by fishScale squared, e.g. scale 2 gives 4 × 625 =
             // 2500, which is 50 pixels.
-            float maxDistance = fishScale;
-            maxDistance *= maxDistance;
-            maxDistance *= Settings.TouchRadiusSquared;
+            float maxDistanceSquared = fishScale;
+            maxDistanceSquared *= maxDistanceSquared;
+            maxDistanceSquared *= Settings.TouchRadiusSquared;
             var mouseState = Mouse.GetState();
             var mouseLocation = new Vector2(mouseState.X, mouseState.Y);
 
-            var mouseIsStill = (position - mouseLocation).LengthSquared() <= maxDistance;
+            var mouseIsNear = (position - mouseLocation).LengthSquared() <= maxDistanceSquared;
 
             const float basetrans = 0.14f;
             const float basespeed = 0.2f;
             const float snaptrans = 0.28f;
             const float snapspeed = 0.42f;
 
-            if (mouseIsStill || isFishSelected)
+            if (mouseIsNear || isFishSelected)
             {
                 angle += speed;
                 angle %= (float)Math.PI*2;

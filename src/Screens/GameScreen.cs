@@ -60,17 +60,17 @@ namespace Tiny.Screens
         {
             if (world != null)
             {
-                double now = gameTime.ElapsedGameTime.TotalSeconds;
+                double elapsed = gameTime.ElapsedGameTime.TotalSeconds;
 
                 if (inputManager.IsRewinding)
                 {
                     // Rewind is clamped so world time never drops below zero.
-                    frameId -= Math.Min(frameId, now);
+                    frameId -= Math.Min(frameId, elapsed);
 
                 }
                 else
                 {
-                    frameId += now;
+                    frameId += elapsed;
                 }
 
                 // Input is read after the time step, so new waypoints carry the updated frame
