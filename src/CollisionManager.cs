@@ -16,19 +16,19 @@ namespace Tiny
         private struct CollisionTestAngle
         {
             /// <summary>
-            /// Pi/30 in radians, so each aspect step is 6 degrees.
+            /// Pi/20 in radians, so each aspect step is 9 degrees.
             /// </summary>
-            private const double PiOver30 = 0.15707963705062866;
+            private const double PiOver20 = 0.15707963705062866;
             public double angle;
             public float weight;
             public float scaleMin;
 
             /// <summary>
-            /// An aspect of 3 gives an angle of 3 × 6 = 18 degrees.
+            /// An aspect of 3 gives an angle of 3 × 9 = 27 degrees.
             /// </summary>
             public CollisionTestAngle(int aspect, float weight, float scaleMin)
             {
-                this.angle = aspect * PiOver30;
+                this.angle = aspect * PiOver20;
                 this.weight = weight;
                 this.scaleMin = scaleMin;
             }
